@@ -19,6 +19,10 @@ namespace SENDEMAIL
 		public VparControls.VparlblCalendarCombo dtNgaytu;
 		private VparControls.VparButton btnThoat;
 		private Janus.Windows.GridEX.Export.GridEXExporter gridEXExcel;
+		private System.Windows.Forms.ContextMenuStrip mnuVpar;
+		private System.Windows.Forms.ToolStripMenuItem mnuTrangthai;
+		private System.Windows.Forms.ToolStripMenuItem mnConnect;
+		private System.Windows.Forms.ToolStripMenuItem mnuThoat;
 		
 		protected override void Dispose( bool disposing )
 		{
@@ -51,13 +55,19 @@ namespace SENDEMAIL
 			this.dtNgaytu = new VparControls.VparlblCalendarCombo();
 			this.btnThoat = new VparControls.VparButton();
 			this.gridEXExcel = new Janus.Windows.GridEX.Export.GridEXExporter(this.components);
+			this.mnuVpar = new System.Windows.Forms.ContextMenuStrip(this.components);
+			this.mnuTrangthai = new System.Windows.Forms.ToolStripMenuItem();
+			this.mnConnect = new System.Windows.Forms.ToolStripMenuItem();
+			this.mnuThoat = new System.Windows.Forms.ToolStripMenuItem();
 			((System.ComponentModel.ISupportInitialize)(this.officeFormAdorner1)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.dtg)).BeginInit();
 			this.pnlBtn.SuspendLayout();
+			this.mnuVpar.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// vpar
 			// 
+			this.vpar.ContextMenuStrip = this.mnuVpar;
 			this.vpar.Icon = ((System.Drawing.Icon)(resources.GetObject("vpar.Icon")));
 			this.vpar.Text = "Chương trình gửi Email";
 			this.vpar.Visible = true;
@@ -164,12 +174,39 @@ namespace SENDEMAIL
 			this.btnThoat.Size = new System.Drawing.Size(152, 19);
 			this.btnThoat.TabIndex = 15;
 			this.btnThoat.Text = "Thoát";
+			this.btnThoat.Click += new System.EventHandler(this.mnuThoat_Click);
 			// 
 			// gridEXExcel
 			// 
 			this.gridEXExcel.GridEX = this.dtg;
 			this.gridEXExcel.IncludeChildTables = true;
 			this.gridEXExcel.SheetName = "VPAR_DB";
+			// 
+			// mnuVpar
+			// 
+			this.mnuVpar.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.mnuTrangthai,
+			this.mnConnect,
+			this.mnuThoat});
+			this.mnuVpar.Name = "mnuVpar";
+			// 
+			// mnuTrangthai
+			// 
+			this.mnuTrangthai.Name = "mnuTrangthai";
+			this.mnuTrangthai.Text = "Trạng thái";
+			this.mnuTrangthai.Click += new System.EventHandler(this.mnuTrangthai_Click);
+			// 
+			// mnConnect
+			// 
+			this.mnConnect.Name = "mnConnect";
+			this.mnConnect.Text = "Kết nối";
+			this.mnConnect.Click += new System.EventHandler(this.mnConnect_Click);
+			// 
+			// mnuThoat
+			// 
+			this.mnuThoat.Name = "mnuThoat";
+			this.mnuThoat.Text = "Thoát";
+			this.mnuThoat.Click += new System.EventHandler(this.mnuThoat_Click);
 			// 
 			// frmMain
 			// 
@@ -191,6 +228,7 @@ namespace SENDEMAIL
 			((System.ComponentModel.ISupportInitialize)(this.officeFormAdorner1)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.dtg)).EndInit();
 			this.pnlBtn.ResumeLayout(false);
+			this.mnuVpar.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}
 		#endregion

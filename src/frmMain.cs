@@ -185,7 +185,7 @@ namespace SENDEMAIL
 				sqlConn.Open();
 				sqlConn.Close();
 
-				sql = ftn.GetSQLString("BANGTYGIA", k.strKetnoi);
+				sql = ftn.GetSQLString("BANGTYGIA", strKetnoi);
 				sql += " AND dbo.HT_TYGIA.NGUYENTE=1";
 				dtable = ftn.DT_DataTable(sql, strKetnoi);
 				if (dtable != null && dtable.Rows.Count > 0)
@@ -888,6 +888,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 0)// BÀNG THỐNG KÊ BÁO GIÁ KHÁCH HÀNG
 				{
@@ -946,6 +947,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getData2FillGrirdEx(dtg, _dtParen, _dtCh, "IDLOAITHUCHIEN", _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName);
 				}
 				else if (_iHienthi == 1)// BÀNG THỐNG KÊ BÁO GIÁ SẢN PHẨM
 				{
@@ -1030,6 +1032,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getData2FillGrirdEx(dtg, _dtParen, _dtCh, "IDLOAITHUCHIEN", _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName);
 				}
 				else if (_iHienthi == 2)//BÀNG THỐNG KÊ BÁO GIÁ THEO KHÁCH HÀNG & SẢN PHẨM
 				{
@@ -1088,6 +1091,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getData2FillGrirdEx(dtg, _dtParen, _dtCh, "IDLOAITHUCHIEN", _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName);
 				}
 				#endregion
 			}
@@ -1143,6 +1147,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 3)//BÁO CÁO THỐNG KÊ KQKD>THỐNG KÊ DỰ BÁO
 				{
@@ -1229,6 +1234,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getData2FillGrirdEx(dtg, _dtParen, _dtCh, "IDLOAITHUCHIEN", _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName);
 				}
 				else if (_iHienthi == 4) //THỐNG KÊ DỰ BÁO KHỚP LỆNH MUA BÁN
 				{
@@ -1252,6 +1258,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				#endregion
 			}
@@ -1306,6 +1313,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 2)//BÁO CÁO THỐNG KÊ KQKD>THỐNG KÊ DỰ BÁO
 				{
@@ -1393,6 +1401,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getData2FillGrirdEx(dtg, _dtParen, _dtCh, "IDLOAITHUCHIEN", _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName);
 				}
 				#endregion
 			}
@@ -1417,6 +1426,7 @@ namespace SENDEMAIL
 						sql = sql.Replace("@dtDateTo", strNgayKt);
 						_dtParen = ftn.DT_DataTable(sql, k.strKetnoi);
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 1)
 				{
@@ -1436,6 +1446,7 @@ namespace SENDEMAIL
 						sql = sql.Replace("@dtDateTo", strNgayKt);
 						_dtParen = ftn.DT_DataTable(sql, k.strKetnoi);
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 2)
 				{
@@ -1466,6 +1477,7 @@ namespace SENDEMAIL
 						sql = sql.Replace("@dtDateTo", strNgayKt);
 						_dtParen = ftn.DT_DataTable(sql, k.strKetnoi);
 					}
+					clss.getData2FillGrirdEx(dtg, _dtParen, _dtCh, "IDLOAITHUCHIEN", _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName);
 				}
 				#endregion
 			}
@@ -1534,6 +1546,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 1)
 				{
@@ -1633,6 +1646,7 @@ namespace SENDEMAIL
 							}
                         }
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				#endregion
 			}
@@ -1657,6 +1671,7 @@ namespace SENDEMAIL
 						sql = sql.Replace("@dtDateTo", strNgayKt);
 						_dtParen = ftn.DT_DataTable(sql, k.strKetnoi);
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 1)
 				{
@@ -1687,6 +1702,7 @@ namespace SENDEMAIL
 						sql = sql.Replace("@dtDateTo", strNgayKt);
 						_dtParen = ftn.DT_DataTable(sql, k.strKetnoi);
 					}
+					clss.getData2FillGrirdEx(dtg, _dtParen, _dtCh, "IDLOAITHUCHIEN", _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName);
 				}
 				else if (_iHienthi == 2)
 				{
@@ -1706,6 +1722,7 @@ namespace SENDEMAIL
 						sql = sql.Replace("@dtDateTo", strNgayKt);
 						_dtParen = ftn.DT_DataTable(sql, k.strKetnoi);
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				#endregion
 			}
@@ -1775,6 +1792,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 1)
 				{
@@ -1874,6 +1892,7 @@ namespace SENDEMAIL
 							}
                         }
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				#endregion
 			}
@@ -1903,6 +1922,7 @@ namespace SENDEMAIL
 							}
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				else if (_iHienthi == 1)
 				{
@@ -1972,6 +1992,7 @@ namespace SENDEMAIL
 							_dtParen.Rows[i]["DUCUOIKY"] = iTile + ifp - iNhap;
 						}
 					}
+					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				}
 				#endregion
 			}
@@ -1993,6 +2014,7 @@ namespace SENDEMAIL
 					sql = sql.Replace("@dtDateTo", strNgayKt);
 					_dtParen = ftn.DT_DataTable(sql, k.strKetnoi);
 				}
+				clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
 				#endregion
 			}
 
@@ -2058,7 +2080,10 @@ namespace SENDEMAIL
 						{
 							if (ftn.ObjectToInt(dtBC.Rows[i]["DATHUCHIEN"]) == 0)
 							{
+								_att = 0;
 								LoadPhanTich(ref dt, ref  dtDanhSach, ftn.ObjectToInt(dtBC.Rows[i]["THUCHIEN"]), ftn.ObjectToInt(dtBC.Rows[i]["THUCHIENCON"]), ftn.ObjectToString(dtBC.Rows[i]["FILENAME_REPORTS"]), ref _sFileNameExcel, ref _att, dtime, dtime1);
+								if (_att == 1)
+									SendMail(k.intTaikhoan, ftn.ObjectToString(dtBC.Rows[i]["NGUOINHAN"]), "", "", _sFileNameExcel, ftn.ObjectToString(dtBC.Rows[i]["TIEUDE"]), ftn.ObjectToString(dtBC.Rows[i]["NOIDUNG"]), "", ftn.ObjectToInt(dtBC.Rows[i]["ID_DTTC"]));
 								sql = "UPDATE HT_AUTO_REPORTS SET DATHUCHIEN=1 WHERE FILENAME_REPORTS=N'" + SqlText(ftn.ObjectToString(dtBC.Rows[i]["FILENAME_REPORTS"])) + "'";
 								ftn.SQL_ExecuteNonQuery(sql, k.strKetnoi);
 							}
