@@ -51,6 +51,7 @@ namespace Chilkat
 					{
 						Attachment at = new Attachment(f);
 						at.Name = Path.GetFileName(f.Replace('\\', '/'));
+						at.ContentId = Guid.NewGuid().ToString(); // as the .NET Framework gives each attachment; Mono gives none
 						m.Attachments.Add(at);
 					}
 					smtp.EnableSsl = SmtpSsl;
