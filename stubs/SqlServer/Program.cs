@@ -74,7 +74,11 @@ namespace SqlServer
 				{
 					if (type == 0x12) Prelogin();
 					else if (type == 0x10) open = Login(msg);
-					else if (type == 0x01) Execute(Encoding.Unicode.GetString(msg, BitConverter.ToInt32(msg, 0), msg.Length - BitConverter.ToInt32(msg, 0)), null);
+					else if (type == 0x01)
+					{
+						int headers = BitConverter.ToInt32(msg, 0);
+						Execute(Encoding.Unicode.GetString(msg, headers, msg.Length - headers), null);
+					}
 					else if (type == 0x03) Rpc(msg);
 					else if (type == 0x06) Done(0x20, 0);
 					Send();
