@@ -61,6 +61,7 @@ namespace SENDEMAIL
 
 		private void mnuThoat_Click(object sender, EventArgs e)
 		{
+			vpar.Visible = false;
 			Close();
 		}
 		#endregion

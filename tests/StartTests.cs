@@ -45,6 +45,7 @@ namespace SENDEMAIL.Tests
 				Assert.Contains(TestDb.Dialogs(() => m.Items[1].PerformClick()), s => s.StartsWith("frmLogin|Kết nối"));
 				m.Items[2].PerformClick();
 				Assert.True(f.IsDisposed);
+				Assert.False(((NotifyIcon)TestDb.Get(f, "vpar")).Visible);
 			}
 		}
 	}
