@@ -193,10 +193,11 @@ namespace SENDEMAIL
 				{
 					iTygiaNguyente = ftn.ObjectToDecimal(dtable.Rows[0]["TYGIA"]);
 				}
+				if (iTygiaNguyente == 0) iTygiaNguyente = 1;//chưa có tỷ giá nguyên tệ: giữ tiền gốc (tỷ giá 1)
 
 				tSend.Enabled = true;//bắt đầu chạy lệnh gửi tự động
 				k.intTaikhoan = 1;
-				k.strDuongdan = @"D:\Vpar 28 - 12 - 2011\Vpar Dac Thu\Vpar Auto Reports\VPARCODE\VPAR\bin\Debug\Language\VN";
+				k.strDuongdan = Application.StartupPath + @"\Language\VN";
 				k.strKetnoi = strKetnoi;
 			}
 			catch (Exception ex)
@@ -2034,8 +2035,14 @@ namespace SENDEMAIL
 						File.Delete(sFileName);
 					}
 					System.IO.FileStream fs = new System.IO.FileStream(sFileName, System.IO.FileMode.CreateNew, FileAccess.Write);
-					gridEXExcel.Export(fs);
-					fs.Close();
+					try
+					{
+						gridEXExcel.Export(fs);
+					}
+					finally
+					{
+						fs.Close();
+					}
 					if (File.Exists(sFileName))
 					{
 						_Attach = 1;
@@ -2082,7 +2089,15 @@ namespace SENDEMAIL
 							if (ftn.ObjectToInt(dtBC.Rows[i]["DATHUCHIEN"]) == 0)
 							{
 								_att = 0;
-								LoadPhanTich(ref dt, ref  dtDanhSach, ftn.ObjectToInt(dtBC.Rows[i]["THUCHIEN"]), ftn.ObjectToInt(dtBC.Rows[i]["THUCHIENCON"]), ftn.ObjectToString(dtBC.Rows[i]["FILENAME_REPORTS"]), ref _sFileNameExcel, ref _att, dtime, dtime1);
+								dt = new DataTable();
+								try
+								{
+									LoadPhanTich(ref dt, ref  dtDanhSach, ftn.ObjectToInt(dtBC.Rows[i]["THUCHIEN"]), ftn.ObjectToInt(dtBC.Rows[i]["THUCHIENCON"]), ftn.ObjectToString(dtBC.Rows[i]["FILENAME_REPORTS"]), ref _sFileNameExcel, ref _att, dtime, dtime1);
+								}
+								catch (Exception ex)
+								{
+									MessageBox.Show(ex.Message);
+								}
 								if (_att == 1)
 									SendMail(k.intTaikhoan, ftn.ObjectToString(dtBC.Rows[i]["NGUOINHAN"]), "", "", _sFileNameExcel, ftn.ObjectToString(dtBC.Rows[i]["TIEUDE"]), ftn.ObjectToString(dtBC.Rows[i]["NOIDUNG"]), "", ftn.ObjectToInt(dtBC.Rows[i]["ID_DTTC"]));
 								sql = "UPDATE HT_AUTO_REPORTS SET DATHUCHIEN=1 WHERE FILENAME_REPORTS=N'" + SqlText(ftn.ObjectToString(dtBC.Rows[i]["FILENAME_REPORTS"])) + "'";

@@ -46,14 +46,18 @@ namespace SENDEMAIL.Tests
 		public void TheTickSendsEachDueReportWithRowsAtFourteenAndResetsThemAtOtherHours()
 		{
 			bool mười_bốn = DateTime.Now.Hour == 14;
-			TestDb.Exec("INSERT INTO HT_AUTO_REPORTS VALUES ('CONGVIEC', 13, 0, 1, @p0, 'a@x.example; b@y.example', 'Báo cáo ngày', 'Nội dung', 3);"
+			TestDb.Statement("CHITIETSANPHAMBAOGIA", "SELECT 'SP1' AS TENSANPHAM, 1 AS ID_LOAITIEN, 50000.0 AS DONGIA, 100000.0 AS THANHTIEN");
+			TestDb.Exec("INSERT INTO HT_AUTO_REPORTS VALUES ('BAOGIA', 5, 3, 1, @p0, 'a@x.example', 'Thiếu cột', '', 3);"
+				+ " INSERT INTO HT_AUTO_REPORTS VALUES ('CONGVIEC', 13, 0, 1, @p0, 'a@x.example; b@y.example', 'Báo cáo ngày', 'Nội dung', 3);"
+				+ " INSERT INTO HT_AUTO_REPORTS VALUES ('KHAC', 5, 4, 1, @p0, 'a@x.example', 'Không có loại này', '', 3);"
 				+ " INSERT INTO HT_AUTO_REPORTS VALUES ('XUATHANG', 8, 0, 1, @p0, 'a@x.example', 'Không có dòng', '', 3)", mười_bốn ? 0 : 1);
 			MailMan.UnlockedForTests = true;
 			using (frmMain f = Start())
 			{
 				TestDb.Dialogs(() => TestDb.Call(f, "tSend_Tick", null, EventArgs.Empty));
+				Assert.True(((System.Windows.Forms.Timer)TestDb.Get(f, "tSend")).Enabled);
 			}
-			Assert.Equal(mười_bốn ? 2 : 0, Convert.ToInt32(TestDb.Exec("SELECT SUM(DATHUCHIEN) FROM HT_AUTO_REPORTS")));
+			Assert.Equal(mười_bốn ? 4 : 0, Convert.ToInt32(TestDb.Exec("SELECT SUM(DATHUCHIEN) FROM HT_AUTO_REPORTS")));
 			Assert.Equal(mười_bốn ? 1 : 0, smtp.ReceivedEmailCount);
 		}
 

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace SENDEMAIL.Tests
@@ -32,7 +34,7 @@ namespace SENDEMAIL.Tests
 		}
 
 		[Fact]
-		public void ASingleTableKindConvertsEachAmountToTheBaseCurrency()
+		public void ASingleTableKindConvertsEachAmountToTheBaseCurrencyOrAtOneWithoutABase()
 		{
 			TestDb.Reset();
 			TestDb.Statement("CHITIETSANPHAMBAOGIA", "SELECT 'SP1' AS TENSANPHAM, 1 AS ID_LOAITIEN, 50000.0 AS DONGIA, 100000.0 AS THANHTIEN,"
@@ -42,6 +44,29 @@ namespace SENDEMAIL.Tests
 			Assert.Equal(new[] { 2m, 4m }, Numbers(rows[1], 4, 5));
 			Assert.Equal(new[] { 4.5m, 9m }, Numbers(rows[2], 4, 5));
 			Assert.Equal(3, rows.Count);
+			TestDb.Exec("UPDATE HT_TYGIA SET NGUYENTE = 0");
+			rows = Report(5, 3);
+			Assert.Equal(new[] { 50000m, 100000m }, Numbers(rows[1], 4, 5));
+			Assert.Equal(new[] { 112500m, 225000m }, Numbers(rows[2], 4, 5));
+		}
+
+		[Fact]
+		public void TheLayoutInTheProgramsLanguageFolderNamesAndHidesTheColumns()
+		{
+			TestDb.Reset();
+			TestDb.Statement("CONGVIECHANGNGAYCHART", "SELECT ID_LOAITIEN, TENLOAITIEN FROM DM_LOAITIEN");
+			string thumuc = Path.Combine(Application.StartupPath, "Language");
+			Directory.CreateDirectory(Path.Combine(thumuc, "VN", "LayoutData"));
+			File.WriteAllText(Path.Combine(thumuc, "VN", "LayoutData", "THONGKE"),
+				"<Layout><Column Key=\"TENLOAITIEN\" Caption=\"Loại tiền\"/><Column Key=\"ID_LOAITIEN\" Visible=\"False\"/></Layout>");
+			try
+			{
+				Assert.Equal(new[] { "Loại tiền", "VND", "USD" }, Report(13, 0).Select(r => string.Join("|", r)));
+			}
+			finally
+			{
+				Directory.Delete(thumuc, true);
+			}
 		}
 
 		[Fact]
