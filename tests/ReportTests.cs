@@ -55,9 +55,9 @@ namespace SENDEMAIL.Tests
 		{
 			TestDb.Reset();
 			TestDb.Statement("CONGVIECHANGNGAYCHART", "SELECT ID_LOAITIEN, TENLOAITIEN FROM DM_LOAITIEN");
-			string thumuc = Path.Combine(Application.StartupPath, "Language");
-			Directory.CreateDirectory(Path.Combine(thumuc, "VN", "LayoutData"));
-			File.WriteAllText(Path.Combine(thumuc, "VN", "LayoutData", "THONGKE"),
+			string thumuc = Path.Combine(Application.StartupPath, "Language", "VN", "LayoutData");
+			Directory.CreateDirectory(thumuc);
+			File.WriteAllText(Path.Combine(thumuc, "THONGKE"),
 				"<Layout><Column Key=\"TENLOAITIEN\" Caption=\"Loại tiền\"/><Column Key=\"ID_LOAITIEN\" Visible=\"False\"/></Layout>");
 			try
 			{
@@ -65,7 +65,7 @@ namespace SENDEMAIL.Tests
 			}
 			finally
 			{
-				Directory.Delete(thumuc, true);
+				File.Delete(Path.Combine(thumuc, "THONGKE"));
 			}
 		}
 
