@@ -1937,9 +1937,9 @@ namespace SENDEMAIL
 					{
 						for (int i = 0; i < _dtParen.Rows.Count; i++)
 						{
-							decimal ifp = 0;
 							decimal iNhap = 0;
-							decimal iTile = 0;
+							decimal iXuat = 0;
+							decimal iDudauky = 0;
 
 							sql = ftn.GetSQLString("TONGHOPSOLUONGNHAP", k.strKetnoi);
 							sql = sql.Replace("@iSanpham", ftn.ObjectToInt(_dtParen.Rows[i]["A_SANPHAM"]).ToString());
@@ -1950,7 +1950,7 @@ namespace SENDEMAIL
 
 							if (dt != null && dt.Rows.Count > 0)
 							{
-								ifp = ftn.ObjectToDecimal(dt.Rows[0][0]);
+								iNhap = ftn.ObjectToDecimal(dt.Rows[0][0]);
 							}
 
 							sql = ftn.GetSQLString("TONGHOPSOLUONGXUAT", k.strKetnoi);
@@ -1961,11 +1961,11 @@ namespace SENDEMAIL
 							dt = ftn.DT_DataTable(sql, k.strKetnoi);
 							if (dt != null && dt.Rows.Count > 0)
 							{
-								iNhap = ftn.ObjectToDecimal(dt.Rows[0][0]);
+								iXuat = ftn.ObjectToDecimal(dt.Rows[0][0]);
 							}
 
-							_dtParen.Rows[i]["DUDAUKY"] = ifp - iNhap;
-							iTile = ifp - iNhap;
+							_dtParen.Rows[i]["DUDAUKY"] = iNhap - iXuat;
+							iDudauky = iNhap - iXuat;
 
 							sql = ftn.GetSQLString("TONGHOPSOLUONGNHAP", k.strKetnoi);
 							sql = sql.Replace("@iSanpham", ftn.ObjectToInt(_dtParen.Rows[i]["A_SANPHAM"]).ToString());
@@ -1976,9 +1976,9 @@ namespace SENDEMAIL
 
 							if (dt != null && dt.Rows.Count > 0)
 							{
-								ifp = ftn.ObjectToDecimal(dt.Rows[0][0]);
+								iNhap = ftn.ObjectToDecimal(dt.Rows[0][0]);
 							}
-							_dtParen.Rows[i]["PHATSINHCO"] = ifp;
+							_dtParen.Rows[i]["PHATSINHCO"] = iNhap;
 
 							sql = ftn.GetSQLString("TONGHOPSOLUONGXUAT", k.strKetnoi);
 							sql = sql.Replace("@iSanpham", ftn.ObjectToInt(_dtParen.Rows[i]["A_SANPHAM"]).ToString());
@@ -1988,10 +1988,10 @@ namespace SENDEMAIL
 							dt = ftn.DT_DataTable(sql, k.strKetnoi);
 							if (dt != null && dt.Rows.Count > 0)
 							{
-								iNhap = ftn.ObjectToDecimal(dt.Rows[0][0]);
+								iXuat = ftn.ObjectToDecimal(dt.Rows[0][0]);
 							}
-							_dtParen.Rows[i]["PHATSINHNO"] = iNhap;
-							_dtParen.Rows[i]["DUCUOIKY"] = iTile + ifp - iNhap;
+							_dtParen.Rows[i]["PHATSINHNO"] = iXuat;
+							_dtParen.Rows[i]["DUCUOIKY"] = iDudauky + iNhap - iXuat;
 						}
 					}
 					clss.getDataFillGrirdEx(dtg, _dtParen, _sFileName, k.strDuongdan + @"\LayoutData\" + _sFileName, 1);
