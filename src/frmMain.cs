@@ -1581,7 +1581,7 @@ namespace SENDEMAIL
 
 									decimal iPhaithu = 0;
 									decimal iDathu = 0;
-									decimal iTile = 0;
+									decimal iDunocuoiky = 0;
 
 									sql = ftn.GetSQLString("TONGTIENNO", k.strKetnoi);
 									sql = sql.Replace("@iKhachhang", dtCongNo.Rows[i]["A_HOSOKHACHHANG"].ToString());
@@ -1614,8 +1614,8 @@ namespace SENDEMAIL
 										dr["DUNOCUOIKYNGUYENTE"] = (iPhaithu - iDathu) * ftn.ObjectToDecimal(dtTygia.Rows[0]["TYGIA"]) / iTygiaNguyente;
 									}
 									dr["LOAITIENNO"] = dt.Rows[iLoaitien][1].ToString();
-									iTile = (iPhaithu - iDathu);
-									dr["DUNOCUOIKY"] = iTile;
+									iDunocuoiky = (iPhaithu - iDathu);
+									dr["DUNOCUOIKY"] = iDunocuoiky;
 
 									sql = ftn.GetSQLString("TONGTIENDATHU", k.strKetnoi);
 									sql = sql.Replace("@iKhachhang", dtCongNo.Rows[i]["A_HOSOKHACHHANG"].ToString());
@@ -1642,7 +1642,7 @@ namespace SENDEMAIL
 									}
 									dr["PHATSINHNO"] = iPhaithu;
 
-									dr["DUNODAUKY"] = iTile + iDathu - iPhaithu;
+									dr["DUNODAUKY"] = iDunocuoiky + iDathu - iPhaithu;
 									_dtParen.Rows.Add(dr);
 								}
 							}
@@ -1825,9 +1825,9 @@ namespace SENDEMAIL
 										dr[j] = dtCongNo.Rows[i][j];
 									}
 
-									decimal iPhaithu = 0;
-									decimal iDathu = 0;
-									decimal iTile = 0;
+									decimal iPhaichi = 0;
+									decimal iDachi = 0;
+									decimal iDunocuoiky = 0;
 
 									sql = ftn.GetSQLString("TONGTIENNO", k.strKetnoi);
 									sql = sql.Replace("@iKhachhang", dtCongNo.Rows[i]["A_HOSOKHACHHANG"].ToString());
@@ -1839,7 +1839,7 @@ namespace SENDEMAIL
 
 									if (dtTemp != null && dtTemp.Rows.Count > 0)
 									{
-										iPhaithu = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
+										iPhaichi = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
 									}
 									sql = ftn.GetSQLString("TONGTIENDACHI", k.strKetnoi);
 									sql = sql.Replace("@iKhachhang", dtCongNo.Rows[i]["A_HOSOKHACHHANG"].ToString());
@@ -1849,7 +1849,7 @@ namespace SENDEMAIL
 									dtTemp = ftn.DT_DataTable(sql, k.strKetnoi);
 									if (dtTemp != null && dtTemp.Rows.Count > 0)
 									{
-										iDathu = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
+										iDachi = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
 									}
 
 									sql = ftn.GetSQLString("BANGTYGIA", k.strKetnoi);
@@ -1857,11 +1857,11 @@ namespace SENDEMAIL
 									DataTable dtTygia = ftn.DT_DataTable(sql, k.strKetnoi);
 									if (dtTygia != null && dtTygia.Rows.Count > 0)
 									{
-										dr["DUNOCUOIKYNGUYENTE"] = (iPhaithu - iDathu) * ftn.ObjectToDecimal(dtTygia.Rows[0]["TYGIA"]) / iTygiaNguyente;
+										dr["DUNOCUOIKYNGUYENTE"] = (iPhaichi - iDachi) * ftn.ObjectToDecimal(dtTygia.Rows[0]["TYGIA"]) / iTygiaNguyente;
 									}
 									dr["LOAITIENNO"] = dt.Rows[iLoaitien][1].ToString();
-									iTile = (iPhaithu - iDathu);
-									dr["DUNOCUOIKY"] = iTile;
+									iDunocuoiky = (iPhaichi - iDachi);
+									dr["DUNOCUOIKY"] = iDunocuoiky;
 
 									sql = ftn.GetSQLString("TONGTIENDACHI", k.strKetnoi);
 									sql = sql.Replace("@iKhachhang", dtCongNo.Rows[i]["A_HOSOKHACHHANG"].ToString());
@@ -1871,9 +1871,9 @@ namespace SENDEMAIL
 									dtTemp = ftn.DT_DataTable(sql, k.strKetnoi);
 									if (dtTemp != null && dtTemp.Rows.Count > 0)
 									{
-										iDathu = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
+										iDachi = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
 									}
-									dr["PHATSINHCO"] = iDathu;
+									dr["PHATSINHCO"] = iDachi;
 
 									sql = ftn.GetSQLString("TONGTIENNO", k.strKetnoi);
 									sql = sql.Replace("@iKhachhang", dtCongNo.Rows[i]["A_HOSOKHACHHANG"].ToString());
@@ -1884,11 +1884,11 @@ namespace SENDEMAIL
 									dtTemp = ftn.DT_DataTable(sql, k.strKetnoi);
 									if (dtTemp != null && dtTemp.Rows.Count > 0)
 									{
-										iPhaithu = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
+										iPhaichi = ftn.ObjectToDecimal(dtTemp.Rows[0][0]);
 									}
-									dr["PHATSINHNO"] = iPhaithu;
+									dr["PHATSINHNO"] = iPhaichi;
 
-									dr["DUNODAUKY"] = iTile + iDathu - iPhaithu;
+									dr["DUNODAUKY"] = iDunocuoiky + iDachi - iPhaichi;
 									_dtParen.Rows.Add(dr);
 								}
 							}
