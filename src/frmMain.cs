@@ -2081,10 +2081,9 @@ namespace SENDEMAIL
 				{
 					if (ftn.ObjectToInt(dtBC.Rows[i]["CHECKNGAY"]) == 1)
 					{
-						DateTime dtime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-						DateTime dtime1 = DateTime.Now.AddDays(1);
-						DateTime dtime2 = DateTime.Now;
-						if (dtime2.Hour == 14)
+						DateTime dtimeStart = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+						DateTime dtimeEnd = DateTime.Now.AddDays(1);
+						if (DateTime.Now.Hour == 14)
 						{
 							if (ftn.ObjectToInt(dtBC.Rows[i]["DATHUCHIEN"]) == 0)
 							{
@@ -2092,7 +2091,7 @@ namespace SENDEMAIL
 								dt = new DataTable();
 								try
 								{
-									LoadPhanTich(ref dt, ref  dtDanhSach, ftn.ObjectToInt(dtBC.Rows[i]["THUCHIEN"]), ftn.ObjectToInt(dtBC.Rows[i]["THUCHIENCON"]), ftn.ObjectToString(dtBC.Rows[i]["FILENAME_REPORTS"]), ref _sFileNameExcel, ref _att, dtime, dtime1);
+									LoadPhanTich(ref dt, ref  dtDanhSach, ftn.ObjectToInt(dtBC.Rows[i]["THUCHIEN"]), ftn.ObjectToInt(dtBC.Rows[i]["THUCHIENCON"]), ftn.ObjectToString(dtBC.Rows[i]["FILENAME_REPORTS"]), ref _sFileNameExcel, ref _att, dtimeStart, dtimeEnd);
 								}
 								catch (Exception ex)
 								{
