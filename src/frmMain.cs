@@ -235,7 +235,7 @@ namespace SENDEMAIL
 		}
 		#endregion
 
-		#region SendMailTesst
+		#region SendMail
 		bool SendMail(int _iTaikhoan, string _Nguoinhan, string _CC, string _BCC, string _Dinhkem, string _Tieude, string _Noidung, string _HtmlCode, int _iDTTC)
 		{
 			try
